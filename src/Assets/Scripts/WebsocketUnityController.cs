@@ -6,6 +6,7 @@ using System.Collections.Generic;
 public class WebsocketUnityController : MonoBehaviour
 {
     private WebSocket ws;
+    public string serverUrl = "wss://websocket-relay.example";
     public GameObject targetGameObject;
     public PlayerController playerController;
     public RedDialogue redDialogue;
@@ -13,7 +14,7 @@ public class WebsocketUnityController : MonoBehaviour
 
     void Start()
     {
-        ws = new WebSocket("wss://websocket-relay.example", "unity");
+        ws = new WebSocket(serverUrl, "unity");
 
         ws.OnOpen += (sender, e) => Debug.Log("WebSocket connected!");
         ws.OnMessage += (sender, e) =>
