@@ -104,6 +104,7 @@ public static class Scenes
         GameObject character = Place("Character", 0f, 0f, "Player");
         character.AddComponent<BoxCollider2D>();
         menu.characterAnimator = character.AddComponent<Animator>();
+        menu.settingsMenuUI = settings.settingsMenuUI;
 
         GameObject guide = Place("GuideLight", 0f, 0f);
         guide.AddComponent<BoxCollider2D>().size = new Vector2(3f, 3f);

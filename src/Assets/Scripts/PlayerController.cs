@@ -276,7 +276,7 @@ public class PlayerController : MonoBehaviour
 
         if (redMovementScript != null)
         {
-            redMovementScript.ContinueMovementFromWaypoint(18);
+            redMovementScript.ContinueMovementFromWaypoint(19);
         }
     }
 }

@@ -310,6 +310,7 @@ public class BlackDialogue : MonoBehaviour
 
                         currentNodeID = 11;
                         currentLineIndex = 0;
+                        StartCoroutine(TypeSentence(dialogueNodes[currentNodeID].DialogueLines[currentLineIndex]));
                     }
                     else if (currentNodeID == 11)
                     {

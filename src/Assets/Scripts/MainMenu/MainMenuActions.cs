@@ -9,9 +9,11 @@ public class MainMenuActions : MonoBehaviour
     public Button exitButton;
     public Animator screenFadeAnimator;
     public Animator characterAnimator;
+    public GameObject settingsMenuUI;
 
     private int selectedButtonIndex = 0;
     private Button[] buttons;
+    private bool delaySettingsToggle = false;
 
     void Start()
     {
@@ -21,20 +23,27 @@ public class MainMenuActions : MonoBehaviour
 
     void Update()
     {
+        if (settingsMenuUI.activeSelf)
+        {
+            return;
+        }
+
         // Navigate buttons with W and S keys
         if (Input.GetKeyDown(KeyCode.W))
         {
             selectedButtonIndex = (selectedButtonIndex - 1 + buttons.Length) % buttons.Length;
             HighlightSelectedButton();
+            delaySettingsToggle = false;
         }
         if (Input.GetKeyDown(KeyCode.S))
         {
             selectedButtonIndex = (selectedButtonIndex + 1) % buttons.Length;
             HighlightSelectedButton();
+            delaySettingsToggle = false;
         }
 
         // Select button with Space key
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (Input.GetKeyDown(KeyCode.Space) && !delaySettingsToggle)
         {
             ActivateSelectedButton();
         }
@@ -75,6 +84,8 @@ public class MainMenuActions : MonoBehaviour
     public void OnSettingsClicked()
     {
         Debug.Log("Settings clicked");
+        settingsMenuUI.SetActive(true);
+        delaySettingsToggle = true;
     }
 
     public void OnExitClicked()
