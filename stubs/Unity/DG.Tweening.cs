@@ -44,18 +44,17 @@ namespace DG.Tweening
         {
             foreach (Tweener t in active.ToArray())
             {
-                t.elapsed += deltaTime;
-                float k = t.duration > 0f ? t.elapsed / t.duration : 1f;
-                if (t.target != null)
-                {
-                    t.target.position = Vector3.Lerp(t.from, t.to, k);
-                }
-                if (t.target == null || k >= 1f)
+                if (t.target == null)
                 {
                     active.Remove(t);
+                    continue;
                 }
-                if (t.target != null && k >= 1f)
+                t.elapsed += deltaTime;
+                float k = t.duration > 0f ? t.elapsed / t.duration : 1f;
+                t.target.position = Vector3.Lerp(t.from, t.to, k);
+                if (k >= 1f)
                 {
+                    active.Remove(t);
                     t.onComplete?.Invoke();
                 }
             }

@@ -276,10 +276,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Space,
         Escape,
-        Return,
         W,
         A,
         S,
