@@ -27,6 +27,10 @@ public class MazeGenerator : MonoBehaviour
         // Initialize maze with walls
         for (int x = 0; x < width; x++)
         {
+            for (int y = 0; y < height; y++)
+            {
+                maze[x, y] = 1;
+            }
             maze[x, 0] = 1;
             maze[x, height - 1] = 1;
         }
@@ -68,7 +72,7 @@ public class MazeGenerator : MonoBehaviour
 
     void DepthFirstSearch(int[,] maze, int x, int y)
     {
-        maze[x, y] = 1;
+        maze[x, y] = 0;
 
         List<int> directions = new List<int> { 0, 1, 2, 3 };
         System.Random rand = new System.Random();
@@ -105,9 +109,9 @@ public class MazeGenerator : MonoBehaviour
             int newX = x + dx;
             int newY = y + dy;
 
-            if (newX > 0 && newX < maze.GetLength(0) - 1 && newY > 0 && newY < maze.GetLength(1) - 1 && maze[newX, newY] == 0)
+            if (newX > 0 && newX < maze.GetLength(0) - 1 && newY > 0 && newY < maze.GetLength(1) - 1 && maze[newX, newY] == 1)
             {
-                maze[x + dx / 2, y + dy / 2] = 1;
+                maze[x + dx / 2, y + dy / 2] = 0;
                 DepthFirstSearch(maze, newX, newY);
             }
         }

@@ -11,13 +11,14 @@ public class MapTests : Play
     private static readonly Vector3Int[] square = Enumerable.Range(0, 31 * 31).Select(i => new Vector3Int(i % 31, i / 31, 0)).ToArray();
 
     [Fact]
-    public void MazeIsDrawnAnewWithWallsOnTheBorderAndATileInEveryCell()
+    public void MazeIsDrawnAnewWithWallsOnTheBorderAndBetweenItsFloorCells()
     {
         Tilemap walls = Find<Tilemap>("MazeWalls");
         Tilemap floor = Find<Tilemap>("MazeFloor");
         Assert.All(square, c => Assert.True(walls.HasTile(c) || floor.HasTile(c)));
         Assert.All(square.Where(c => c.x % 30 == 0 || c.y % 30 == 0), c => Assert.True(walls.HasTile(c)));
-        Assert.True(walls.HasTile(new Vector3Int(2, 2, 0)) && floor.HasTile(new Vector3Int(2, 2, 0)) && floor.HasTile(new Vector3Int(28, 28, 0)));
+        Assert.All(square.Where(c => c.x % 2 == 0 && c.y % 2 == 0 && c.x % 30 != 0 && c.y % 30 != 0), c => Assert.True(floor.HasTile(c) && !walls.HasTile(c)));
+        Assert.All(square.Where(c => c.x % 2 == 1 && c.y % 2 == 1), c => Assert.True(walls.HasTile(c)));
         HashSet<Vector3Int> first = walls.cells.ToHashSet();
         Engine.LoadScene("Maze1");
         Engine.Step();

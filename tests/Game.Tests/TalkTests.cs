@@ -95,6 +95,7 @@ public class TalkTests : Play
         Assert.StartsWith("Y", Text("NarrationPanel"));
         Engine.Run(11f);
         Assert.False(Shown("NarrationPanel"));
+        Assert.False(Find<PlayerController>("Player").isDialogueFromNPC);
         narration.TriggerDialogueNode(2);
         Assert.Contains("Invalid NodeID for dialogue.", output.ToString());
     }
@@ -131,6 +132,7 @@ public class TalkTests : Play
         Stand("Red");
         Engine.Run(1f);
         Assert.Equal(new[] { "The door is <color=#FF0000>locked!</color>", "Give me a moment to figure out how to fix this issue...", "... ...", null }, Say("RedPanel", 4));
+        Assert.False(Find<PlayerController>("Player").isDialogueFromNPC);
         Stand("Pad");
         Stand("Red");
         Engine.Run(1f);

@@ -31,6 +31,9 @@ public class WalkTests : Play
         Assert.Contains("Sound: key pickup", output.ToString());
         Assert.False(Shown("Key1"));
         Assert.Equal(new[] { "key_1" }, Items());
+        Vector3 picked = At("Player");
+        Engine.Run(0.5f);
+        Near(picked, At("Player"));
         Press(KeyCode.Space);
         Assert.Equal("You find a key.", Text("KeyPanel"));
         Press(KeyCode.Space);

@@ -58,6 +58,10 @@ public class PlayerController : MonoBehaviour
             HandleMovement();
             UpdateCameraPosition();
         }
+        else
+        {
+            rb.velocity = Vector2.zero;
+        }
         if (currentDoor != null && Input.GetKeyDown(KeyCode.Space))
         {
             TryOpenDoor();

@@ -309,6 +309,7 @@ public class RedDialogue : MonoBehaviour
             playerController.SetMovement(true);
             isDialogueStarted = false;
             playerController.SetSpeed(8);
+            playerController.SetDialogueSource(false);
             currentLineIndex = 0;
             isPlayerInRange = false;
             option1Button.gameObject.SetActive(false);

@@ -143,6 +143,7 @@ public class BackgroundDialogue : MonoBehaviour
     {
         dialoguePanel.SetActive(false); // Hide the dialogue panel
         currentLineIndex = 0;
+        playerController.SetDialogueSource(false);
     }
 
 }
