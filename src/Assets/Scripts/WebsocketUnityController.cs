@@ -10,7 +10,7 @@ public class WebsocketUnityController : MonoBehaviour
     public GameObject targetGameObject;
     public PlayerController playerController;
     public RedDialogue redDialogue;
-    private Queue<YourMessageType> messageQueue = new Queue<YourMessageType>();
+    private Queue<WebsocketMessage> messageQueue = new Queue<WebsocketMessage>();
 
     void Start()
     {
@@ -22,7 +22,7 @@ public class WebsocketUnityController : MonoBehaviour
             Debug.Log("Raw message from server: " + e.Data);
             try
             {
-                YourMessageType message = JsonUtility.FromJson<YourMessageType>(e.Data);
+                WebsocketMessage message = JsonUtility.FromJson<WebsocketMessage>(e.Data);
                 if (message == null)
                 {
                     Debug.LogError("Failed to parse JSON");
@@ -46,7 +46,7 @@ public class WebsocketUnityController : MonoBehaviour
     {
         while (messageQueue.Count > 0)
         {
-            YourMessageType message;
+            WebsocketMessage message;
             lock (messageQueue)
             {
                 message = messageQueue.Dequeue();
@@ -126,7 +126,7 @@ public class WebsocketUnityController : MonoBehaviour
 }
 
 [System.Serializable]
-public class YourMessageType
+public class WebsocketMessage
 {
     public string type;
     public string objectName;
