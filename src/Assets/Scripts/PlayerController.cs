@@ -264,8 +264,7 @@ public class PlayerController : MonoBehaviour
 
     public void ClearTileAction()
     {
-        Vector3Int offsetCellPosition1 = new Vector3Int(1, -24, 0);
-        doorTilemap.SetTile(offsetCellPosition1, null);
+        doorTilemap.SetTile(new Vector3Int(1, -24, 0), null);
 
         if (doorOpenSound != null && audioSource != null)
         {
